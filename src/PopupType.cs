@@ -1,0 +1,7 @@
+public enum PopupType
+{
+    NoPopUp,
+    InfoPopup,
+    QueryPopUp,
+    RewardPopup
+}
