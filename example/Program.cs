@@ -1,11 +1,9 @@
+// The start: does the host's part of a scene. It creates the objects that a scene holds, lets the
+// popups build their prefab, opens a yes/no popup with a price, presses Right and then OK, and
+// prints the popup's texts and the callback that ran.
 using System;
 using UnityEngine;
 
-/// <summary>
-/// The start: does the host's part of a scene. It creates the objects that a scene holds, lets the
-/// popups build their prefab, opens a yes/no popup with a price, presses Right and then OK, and
-/// prints the popup's texts and the callback that ran.
-/// </summary>
 class Buyer : MonoBehaviour
 {
     void OnYes()

@@ -16,13 +16,17 @@ public class ControllerTests : Scene
         Press(KeyCode.RightArrow);
         Assert.Equal(UIButton.CONTROL_STATE.ACTIVE, no.controlState);
         Assert.Equal(UIButton.CONTROL_STATE.OVER, yes.controlState);
+        Press(KeyCode.Mouse0);
+        Assert.Equal(UIButton.CONTROL_STATE.ACTIVE, yes.controlState);
         Press(KeyCode.Return);
+        Assert.Equal(UIButton.CONTROL_STATE.OVER, yes.controlState);
         Host.RunFrames(10);
         Assert.Equal(new[] { "open" }, calls);
         Host.RunFrames(5);
         Assert.Equal(new[] { "open", "Yes", "done" }, calls);
 
         popups.ShowInfoPopup("Title", "Body", script, "Finished");
+        Press(KeyCode.DownArrow);
         Press(KeyCode.Return);
         Host.RunFrames(15);
         Assert.False(popups.IsPopupActive());
