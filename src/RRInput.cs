@@ -55,14 +55,10 @@ public class RRInput : MonoBehaviour
         Navigate(KeyCode.RightArrow, eInputNavigation.Right);
         Navigate(KeyCode.UpArrow, eInputNavigation.Up);
         Navigate(KeyCode.DownArrow, eInputNavigation.Down);
-        Raise(KeyCode.Return, okEvent);
-        Raise(KeyCode.Backspace, cancelEvent);
-        Raise(KeyCode.Escape, deviceBackEvent);
-        eInputEvent evt = new eInputEvent();
-        if (updateEvent != null)
-        {
-            updateEvent(ref evt);
-        }
+        Raise(KeyDown(KeyCode.Return), okEvent);
+        Raise(KeyDown(KeyCode.Backspace), cancelEvent);
+        Raise(KeyDown(KeyCode.Escape), deviceBackEvent);
+        Raise(true, updateEvent);
     }
 
     void Navigate(KeyCode key, eInputNavigation direction)
@@ -74,9 +70,9 @@ public class RRInput : MonoBehaviour
         }
     }
 
-    void Raise(KeyCode key, InputEventHandler handlers)
+    void Raise(bool raised, InputEventHandler handlers)
     {
-        if (KeyDown(key) && handlers != null)
+        if (raised && handlers != null)
         {
             eInputEvent evt = new eInputEvent();
             handlers(ref evt);
