@@ -259,6 +259,7 @@ public class PopUpController : UIBase
         panelButton.methodToInvoke = "OnDone";
         // Reset in case ShowQueuedInfoPopup left this set to OnQueuedDone.
         closeButton.methodToInvoke = "OnDone";
+        targetMono = null;
 
         GameObject tempGO = null;
         SpriteText tempST = null;
@@ -548,6 +549,7 @@ public class PopUpController : UIBase
         // which runs onSeeOffer.
         targetRightFunc = onSeeOffer;
         targetLeftFunc = onGetExp;
+        tragetDone = null;
 
         if (RRInput.AnyActiveController())
         {
@@ -743,6 +745,11 @@ public class PopUpController : UIBase
                     if (currentPopUp == PopupType.RewardPopup)
                     {
                         OnDone();
+                    }
+                    else if (currentPopUp == PopupType.InfoPopup)
+                    {
+                        // The same as a tap on the close button.
+                        SendMessage(closeButton.methodToInvoke);
                     }
                     else
                     {
@@ -977,12 +984,14 @@ public class PopUpController : UIBase
                     // call is made at once instead.
                     if (Time.timeScale <= 0f)
                     {
-                        SendMessage("OnDone");
+                        SendMessage(closeButton.methodToInvoke);
                     }
                     else
                     {
-                        // The 0.2 s delay happens before the popup closes.
-                        Invoke("OnDone", 0.2f);
+                        // The 0.2 s delay happens before the popup closes. A second select
+                        // within it restarts the delay instead of closing twice.
+                        CancelInvoke(closeButton.methodToInvoke);
+                        Invoke(closeButton.methodToInvoke, 0.2f);
                     }
                 }
             }
@@ -996,6 +1005,7 @@ public class PopUpController : UIBase
                 {
                     // callBack is a method name on this component, one of those given to
                     // AddNavButton or ChangeNavCallBack.
+                    CancelInvoke(currentNav.callBack);
                     Invoke(currentNav.callBack, 0.2f);
                 }
             }

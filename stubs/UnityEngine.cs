@@ -318,20 +318,19 @@ namespace UnityEngine
     public class MonoBehaviour : Component
     {
         static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
-        static List<KeyValuePair<float, Action>> invokes = new List<KeyValuePair<float, Action>>();
+        static List<Tuple<float, MonoBehaviour, string>> invokes = new List<Tuple<float, MonoBehaviour, string>>();
         static List<KeyValuePair<MonoBehaviour, IEnumerator>> coroutines = new List<KeyValuePair<MonoBehaviour, IEnumerator>>();
         bool started;
 
         // Fires on scaled time, so never while Time.timeScale is 0.
         public void Invoke(string methodName, float time)
         {
-            invokes.Add(new KeyValuePair<float, Action>(Time.time + time, delegate
-            {
-                if (!destroyed)
-                {
-                    Call(methodName, null);
-                }
-            }));
+            invokes.Add(Tuple.Create(Time.time + time, this, methodName));
+        }
+
+        public void CancelInvoke(string methodName)
+        {
+            invokes.RemoveAll(i => i.Item2 == this && i.Item3 == methodName);
         }
 
         // Runs to the first yield now, then one step a frame; what is yielded is done by then.
@@ -376,10 +375,13 @@ namespace UnityEngine
             }
             behaviours.RemoveAll(b => b.destroyed);
             Time.Advance();
-            foreach (KeyValuePair<float, Action> invoke in invokes.Where(i => i.Key <= Time.time).OrderBy(i => i.Key).ToList())
+            foreach (Tuple<float, MonoBehaviour, string> invoke in invokes.Where(i => i.Item1 <= Time.time).OrderBy(i => i.Item1).ToList())
             {
                 invokes.Remove(invoke);
-                invoke.Value();
+                if (!invoke.Item2.destroyed)
+                {
+                    invoke.Item2.Call(invoke.Item3, null);
+                }
             }
             foreach (KeyValuePair<MonoBehaviour, IEnumerator> coroutine in coroutines.ToList())
             {

@@ -34,14 +34,16 @@ public class ControllerTests : Scene
     }
 
     [Fact]
-    public void BackCancelsAQueryAndClosesARewardPopup()
+    public void BackCancelsAQueryAndClosesAnInfoOrRewardPopup()
     {
         popups.ShowYesNoPopup("Title", "Body", script, "Yes", "No");
+        Press(KeyCode.Escape);
+        popups.ShowInfoPopup("Title", "Body", script, "Finished");
         Press(KeyCode.Escape);
         popups.ShowRewardPopup(script, "Yes", "No");
         Press(KeyCode.Backspace);
         Assert.False(popups.IsPopupActive());
-        Assert.Equal(new[] { "open", "No", "done", "open", "done" }, calls);
+        Assert.Equal(new[] { "open", "No", "done", "open", "Finished", "done", "open", "done" }, calls);
     }
 
     [Fact]

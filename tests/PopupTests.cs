@@ -99,12 +99,14 @@ public class PopupTests : Scene
     [Fact]
     public void UpgradePopupShowsItsOwnTexts()
     {
+        popups.ShowInfoPopup("Title", "Body", script, "Finished");
+        Tap("UIButtonLayer/UICloseBtn");
         popups.ShowUpgradePopup();
         Assert.Equal("FULL GAME", Text("UIUpgradeLayer/UITextTitle").Text);
         Assert.Equal("GET THE FULL GAME FOR EVERY CAR AND TRACK", Text("UIUpgradeLayer/UITextBody").Text);
         Assert.False(Text("UITextLayer/UITextBody").gameObject.activeInHierarchy);
         Tap("UIButtonLayer/UICloseBtn");
-        Assert.Equal(new[] { "open", "done" }, calls);
+        Assert.Equal(new[] { "open", "Finished", "done", "open", "done" }, calls);
     }
 
     [Fact]
@@ -114,7 +116,9 @@ public class PopupTests : Scene
         popups.AddQueuedInfoPopup("Second", "Two");
         popups.ShowQueuedPopup(script, "Finished");
         Assert.Equal("FIRST", Text("UITextLayer/UITextTitle").Text);
-        Tap("UIButtonLayer/UICloseBtn");
+        Press(KeyCode.DownArrow);
+        Press(KeyCode.Return);
+        Host.RunFrames(15);
         Assert.Equal("SECOND", Text("UITextLayer/UITextTitle").Text);
         Tap("UIButtonLayer/UICloseBtn");
         Assert.Equal(new[] { "open", "open", "Finished", "done" }, calls);
