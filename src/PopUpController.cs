@@ -38,7 +38,7 @@ public class PopUpController : UIBase
     GameObject commonLayer;
     bool isActive = false;
     bool isLocked = false;
-    string tragetDone;
+    string targetDone;
     string targetRightFunc;
     string targetLeftFunc;
     MonoBehaviour targetMono = null;
@@ -309,7 +309,7 @@ public class PopUpController : UIBase
         }
 
         targetMono = callBackScript;
-        tragetDone = onDone;
+        targetDone = onDone;
         panelButton.scriptWithMethodToInvoke = this;
         panelButton.methodToInvoke = "OnDone";
         closeButton.methodToInvoke = "OnDone";
@@ -335,7 +335,7 @@ public class PopUpController : UIBase
         leftButton.gameObject.SetActiveRecursively(false);
         
         // When this is false, OnControllerBack consumes back presses without closing the popup.
-        canCancelPopus = !hideClose;
+        canCancelPopups = !hideClose;
         if (hideClose)
         {
             closeButton.Hide(true);
@@ -527,7 +527,7 @@ public class PopUpController : UIBase
         m_timeLeft = INPUT_BLOCK;
         // Back is always allowed here, and OnControllerBack sends it to OnDone instead of
         // OnCancel.
-        canCancelPopus = true;
+        canCancelPopups = true;
             
         currentPopUp = PopupType.RewardPopup;
         rootGO.SetActiveRecursively(true);
@@ -549,7 +549,7 @@ public class PopUpController : UIBase
         // which runs onSeeOffer.
         targetRightFunc = onSeeOffer;
         targetLeftFunc = onGetExp;
-        tragetDone = null;
+        targetDone = null;
 
         if (RRInput.AnyActiveController())
         {
@@ -709,7 +709,7 @@ public class PopUpController : UIBase
             // Set after ShowQueuedInfoPopup. The callback only runs through OnDone once
             // OnQueuedDone finds the queue empty.
             targetMono = callBackScript;
-            tragetDone = ondone;
+            targetDone = ondone;
         }
         else
         {
@@ -735,7 +735,7 @@ public class PopUpController : UIBase
     {
         if (evt.isDirty == false)
         {
-            if (canCancelPopus)
+            if (canCancelPopups)
             {
                 if (IsPopupActive())
                 {
@@ -830,7 +830,7 @@ public class PopUpController : UIBase
     }
 
     /// <summary>
-    /// Closes with no callback, no sound and no onPopupDone. It also doesn't reset canCancelPopus
+    /// Closes with no callback, no sound and no onPopupDone. It also doesn't reset canCancelPopups
     /// or the input countdown.
     /// </summary>
     public void HidePopup()
@@ -847,7 +847,7 @@ public class PopUpController : UIBase
         Debug.Log("OnDone---->>>");
         isActive = false;
         // Restores the default, so the next popup can be cancelled unless it turns this off.
-        canCancelPopus = true;
+        canCancelPopups = true;
         
         currentPopUp = PopupType.NoPopUp;
         panelButton.scriptWithMethodToInvoke = null;
@@ -857,9 +857,9 @@ public class PopUpController : UIBase
         
         if (targetMono != null)
         {
-            if (tragetDone != null)
+            if (targetDone != null)
             {
-                targetMono.SendMessage(tragetDone);
+                targetMono.SendMessage(targetDone);
             }
         }
 
@@ -874,7 +874,7 @@ public class PopUpController : UIBase
     void OnConfirm()
     {
         isActive = false;
-        canCancelPopus = true;
+        canCancelPopups = true;
         
         currentPopUp = PopupType.NoPopUp;
         Debug.Log("OnConfirm");
@@ -898,7 +898,7 @@ public class PopUpController : UIBase
     public void OnCancel()
     {
         isActive = false;
-        canCancelPopus = true;
+        canCancelPopups = true;
         
         currentPopUp = PopupType.NoPopUp;
         Debug.Log("OnCancel---->>>");
@@ -958,7 +958,7 @@ public class PopUpController : UIBase
 
     GameObject buttonGO;
 
-    bool canCancelPopus = true;
+    bool canCancelPopups = true;
 
     protected override bool CanBeActiveNav()
     {
@@ -969,7 +969,7 @@ public class PopUpController : UIBase
 
     protected override void OnItemSelect(ref eInputEvent evt)
     {
-        if (evt.isDirty == false && CanUseCaurrentNav && CanBeActiveNav())
+        if (evt.isDirty == false && CanUseCurrentNav && CanBeActiveNav())
         {
             evt.isDirty = true;
             Debug.Log("OnItemSelect-> " + currentPopUp);
@@ -1016,7 +1016,7 @@ public class PopUpController : UIBase
     {
         if (CanBeActiveNav())
         {
-            if (CanUseCaurrentNav)
+            if (CanUseCurrentNav)
             {
                 // A null result means there is no neighbour in that direction, and the current
                 // focus stays as it is.

@@ -34,7 +34,7 @@ public abstract class UIBase : MonoBehaviour
 
     protected abstract bool CanBeActiveNav();
 
-    protected bool CanUseCaurrentNav { get { return currentNav != null && currentNav.owner.activeInHierarchy; } }
+    protected bool CanUseCurrentNav { get { return currentNav != null && currentNav.owner.activeInHierarchy; } }
 
     protected void AddNavButton(GameObject owner, GameObject[] left, GameObject[] right, GameObject[] up, GameObject[] down, string callBack)
     {
@@ -96,7 +96,7 @@ public abstract class UIBase : MonoBehaviour
     /// </summary>
     protected void OnActivity()
     {
-        if (CanUseCaurrentNav)
+        if (CanUseCurrentNav)
         {
             SetUIControlState(currentNav.owner, true);
         }
@@ -107,7 +107,7 @@ public abstract class UIBase : MonoBehaviour
     /// </summary>
     protected void OnTouch()
     {
-        if (CanUseCaurrentNav)
+        if (CanUseCurrentNav)
         {
             SetUIControlState(currentNav.owner, false);
         }
@@ -118,7 +118,7 @@ public abstract class UIBase : MonoBehaviour
     /// </summary>
     protected void OnControllerUpdate(ref eInputEvent evt)
     {
-        if (currentNav != null && !CanUseCaurrentNav)
+        if (currentNav != null && !CanUseCurrentNav)
         {
             currentNav = null;
         }
