@@ -10,10 +10,6 @@ using System.Collections.Generic;
 /// </summary>
 public class PopUpController : UIBase
 {
-    public PopUpController()
-    {
-    }
-
     /// <summary>
     /// Starting value of the countdown in Update. Update subtracts a fixed step per frame rather
     /// than real time, so this is counted in frames, not seconds.
@@ -962,9 +958,7 @@ public class PopUpController : UIBase
 
     protected override bool CanBeActiveNav()
     {
-        bool res = true;
-        // True exactly when a popup is active.
-        return IsPopupActive() == res;
+        return IsPopupActive();
     }
 
     protected override void OnItemSelect(ref eInputEvent evt)
